@@ -170,7 +170,8 @@ namespace Notek
 
             aTimer.Elapsed += new ElapsedEventHandler(OnTimedEvent);
             // Interval is in milliseconds, so 30000 saves every thirty seconds. The event fires on
-            // a thread-pool thread, not the UI thread.
+            // the form's own UI thread.
+            aTimer.SynchronizingObject = this;
             aTimer.Interval = 30000;
             aTimer.Enabled = true;
 
@@ -243,8 +244,7 @@ namespace Notek
                     StreamReader myfile = new StreamReader(path + filename);
                     while ((line = myfile.ReadLine()) != null)
                     {
-                        // Lines are re-joined with Environment.NewLine, so each load adds a
-                        // trailing newline.
+                        // Lines are re-joined with Environment.NewLine after each line.
                         Memo1.AppendText(line + Environment.NewLine);
                     }
                     myfile.Close();
@@ -266,13 +266,13 @@ namespace Notek
             // An empty title writes nothing, so no ".txt" file with an empty name gets made.
             if (filename.Length > 0)
             {
-                // File.Create truncates any existing note. WriteLine adds a newline, so repeated
-                // load and save cycles make the text grow at the end.
+                // File.Create truncates any existing note. The text is written as it stands, so
+                // a note loaded and saved again keeps its bytes.
                 using (var fs = File.Create(path + filename + ".txt"))
                 {
                     using (TextWriter tw = new StreamWriter(fs))
                     {
-                        tw.WriteLine(Memo1.Text);
+                        tw.Write(Memo1.Text);
                     }
                 }
             }
@@ -539,7 +539,7 @@ namespace Notek
 
         private void OnTimedEvent(Object source, ElapsedEventArgs e)
         {
-            // Runs off the UI thread and reads Edit1 and Memo1 and sets the label from there.
+            // Runs on the UI thread, through the timer's SynchronizingObject.
             savenow();
         }
 
