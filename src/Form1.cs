@@ -80,7 +80,7 @@ namespace Notek
             exitToolStripMenuItem.Size = new Size(167, 22);
             exitToolStripMenuItem.Text = "E&xit";
             exitToolStripMenuItem.Click += new System.EventHandler(exitToolStripMenuItem_Click);
-            exitToolStripMenuItem.ShortcutKeys = (Keys.Control | Keys.X);
+            exitToolStripMenuItem.ShortcutKeys = (Keys.Alt | Keys.F4);
 
             // end of menu
 
@@ -342,13 +342,19 @@ namespace Notek
                             found = true;
                         }
 
-                        // else create a new one
+                        // else create a new one, if the title can be a file name
 
-                        else if (Edit1.Text.Length > 0)
+                        else if (Edit1.Text.Length > 0 && Edit1.Text.IndexOfAny(Path.GetInvalidFileNameChars()) < 0)
                         {
                             // just add to the list to be saved, bt don't save an empty file unless user adds something
-                            myfiles.Add(Edit1.Text);
-                            ListBox1.Items.Add(Edit1.Text);
+                            if (!myfiles.Contains(Edit1.Text))
+                            {
+                                myfiles.Add(Edit1.Text);
+                            }
+                            if (!ListBox1.Items.Contains(Edit1.Text))
+                            {
+                                ListBox1.Items.Add(Edit1.Text);
+                            }
                             Memo1.Text = "";
 
                             found = true;

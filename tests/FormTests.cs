@@ -78,6 +78,11 @@ namespace Notek.Tests
                 Assert.Empty(titles(f));
                 Assert.False(memo(f).Enabled);
 
+                // A title that cannot be a file name is not taken.
+                enter(f, "a/b");
+                Assert.Empty(titles(f));
+                Assert.False(memo(f).Enabled);
+
                 enter(f, "shop");
                 Assert.Equal(new[] { "shop" }, titles(f));
                 Assert.True(memo(f).Enabled);
@@ -180,6 +185,15 @@ namespace Notek.Tests
                 f.exitToolStripMenuItem_Click(null, EventArgs.Empty);
             }
             Assert.Equal("milk", File.ReadAllText("data/shop.txt"));
+
+            // The cut key in the note box is left to the box; it does not close the window.
+            using (var f = new Form1())
+            {
+                f.Show();
+                var args = new object[] { Message.Create(memo(f).Handle, 0x100, (IntPtr)Keys.X, IntPtr.Zero), Keys.Control | Keys.X };
+                Assert.False((bool)typeof(Control).GetMethod("ProcessCmdKey", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(memo(f), args));
+                Assert.False(f.IsDisposed);
+            }
         }
 
         [Fact]
