@@ -87,17 +87,17 @@ namespace Notek
 
 
             // top right button (topcashback)
-            var assembly2 = Assembly.GetExecutingAssembly();
+            var assembly = Assembly.GetExecutingAssembly();
             // Only the "Pound" button gets built here, so the "Coin" branch in actionButton is
             // never reached from this form.
-            var imagespound = assembly2.GetManifestResourceStream("Notek.gifs.pound.gif");
+            var imagespound = assembly.GetManifestResourceStream("Notek.gifs.pound.gif");
             if (imagespound != null)
             {
-                Bitmap bmpcoin = new Bitmap(imagespound);
+                Bitmap bmppound = new Bitmap(imagespound);
                 ToolStripButton MyButton = new ToolStripButton();
                 MyButton.Alignment = ToolStripItemAlignment.Right;
                 MyButton.Click += new System.EventHandler(this.actionButton);
-                MyButton.Image = bmpcoin;
+                MyButton.Image = bmppound;
                 MyButton.Name = "Pound";
                 menuStrip1.ShowItemToolTips = true;
                 menuStrip1.Items.Add(MyButton);
@@ -395,13 +395,13 @@ namespace Notek
         {
             // Matching ignores case and surrounding spaces. The note only loads on an exact match
             // with a title; titles that merely contain the text are listed but not loaded.
-            var v1 = Edit1.Text.Trim().ToLower();
+            var search = Edit1.Text.Trim().ToLower();
 
             // remove all from list
             ListBox1.BeginUpdate();
             ListBox1.Items.Clear();
 
-            if (v1.Length == 0)
+            if (search.Length == 0)
             {
                 // search box is empty so show whole list again
                 foreach (string f in myfiles)
@@ -422,7 +422,7 @@ namespace Notek
                 foreach (string f in myfiles)
                 {
                     string s = f.ToLower();
-                    if (v1 == s)
+                    if (search == s)
                     {
                         // Titles added by Enter but never saved have no file, so loadfile fails
                         // and the note box stays disabled.
@@ -432,7 +432,7 @@ namespace Notek
                             ListBox1.Items.Add(f);
                         }
                     }
-                    else if (s.Contains(v1))
+                    else if (s.Contains(search))
                     {
                         ListBox1.Items.Add(f);
                     }
