@@ -290,8 +290,7 @@ namespace Notek
                 {
                     // Strips the four characters of ".txt" to get the title, e.g. "shop.txt" gives
                     // "shop".
-                    string r = s.Substring(0, s.Length - 4);
-                    myfiles.Add(r);
+                    myfiles.Add(s.Substring(0, s.Length - 4));
                 }
             }
 
@@ -362,16 +361,14 @@ namespace Notek
 
                         if (found)
                         {
-                            var title = Edit1.Text + " - " + prog_name;
-                            this.Text = title;
+                            this.Text = Edit1.Text + " - " + prog_name;
 
                             // select
                             Memo1.Enabled = true;
                             Memo1.Focus();
                             // Puts the caret after the last character, so typing continues the
                             // note instead of replacing it.
-                            int cursorpos = Memo1.Text.Length;
-                            Memo1.SelectionStart = cursorpos;
+                            Memo1.SelectionStart = Memo1.Text.Length;
                             Memo1.SelectionLength = 0;
                         }
                     }
